@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Facebook.Unity;
-using UnityEngine.SocialPlatforms;
 
 /// <summary>
 /// Posts and reads the world leaderboard through the dreamlo pipe-delimited HTTP API and shows it

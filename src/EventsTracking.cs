@@ -268,7 +268,7 @@ public class EventsTracking : Singleton<EventsTracking>
         PlayerPrefs.SetString(UserProperties.location, Singleton<GameController>.Instance._SceneUI.ToString());
     }
 
-    void OnAoolicationFocus(bool hasFocus)
+    void OnApplicationFocus(bool hasFocus)
     {
         if (!hasFocus)
         {

@@ -646,7 +646,7 @@ public class PianoController : Singleton<PianoController>
             if (nodeCount.Equals(0))
             {
                 Singleton<GameController>.Instance.ChangeScene("Menu");
-                Singleton<UIManager>.instance.ShowNotify("Song error", NotifyType.AutoHide);
+                Singleton<UIManager>.Instance.ShowNotify("Song error", NotifyType.AutoHide);
                 return;
             }
             // nodeCount is an int, so the division truncates before rounding. For 100 notes
@@ -2295,7 +2295,7 @@ public class PianoController : Singleton<PianoController>
         }
         // Share through other app
         NativeShare.Share(text, destination, "https://play.google.com/store/apps/details?id=com.example.musicgame", "Come and play with me !!!", "image/png", true, "");
-        Singleton<EventsTracking>.Instance.Send_share(Singleton<EventsTracking>.Instance.GetSession(), screen: "Result", pla: "Facebook", song_name: GameSetting.SongName, song_id: GameSetting.SongIndex, song_type: GameSetting.SongTypeUnlock);
+        Singleton<EventsTracking>.Instance.Send_share(Singleton<EventsTracking>.Instance.GetSession(), "Result", "Facebook", GameSetting.SongName, GameSetting.SongIndex, GameSetting.SongTypeUnlock);
     }
 
     int GhostDefine()
