@@ -209,6 +209,11 @@ namespace UnityEngine
 
         public Transform transform { get; private set; }
 
+        public GameObject gameObject
+        {
+            get { return this; }
+        }
+
         public GameObject() : this("New Game Object")
         {
         }

@@ -167,6 +167,7 @@ namespace UnityEngine
         public static int Max(int a, int b) { return Math.Max(a, b); }
         public static float Max(float a, float b) { return MathF.Max(a, b); }
         public static float Min(float a, float b) { return MathF.Min(a, b); }
+        public static int Min(int a, int b) { return Math.Min(a, b); }
         // Unity rounds halves to even, as Math.Round does.
         public static int RoundToInt(float v) { return (int)Math.Round(v); }
     }

@@ -1,0 +1,6 @@
+public enum Layer
+{
+    Menu,
+    Exit,
+    Shop
+}

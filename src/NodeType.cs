@@ -1,0 +1,7 @@
+public enum NodeType
+{
+    Normal,
+    Gift,
+    Mini,
+    Big
+}

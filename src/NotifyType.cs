@@ -1,0 +1,6 @@
+public enum NotifyType
+{
+    AutoHide,
+    TapToHide,
+    ShowShopIAP
+}

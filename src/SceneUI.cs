@@ -1,0 +1,7 @@
+public enum SceneUI
+{
+    Loading,
+    Menu,
+    Game,
+    Downloading
+}

@@ -1,0 +1,8 @@
+public enum Tab
+{
+    Music,
+    Bar,
+    Background,
+    Ranking,
+    Setting
+}

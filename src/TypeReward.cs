@@ -1,0 +1,8 @@
+namespace Evvezo.Utils
+{
+    public enum TypeReward
+    {
+        Rewind,
+        DoubleReward
+    }
+}
