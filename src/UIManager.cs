@@ -998,6 +998,8 @@ public class UIManager : Singleton<UIManager>
                 num2 = num3;
             }
             Singleton<DataManager>.Instance.SaveData(userData, Singleton<DataManager>.Instance.UserDataFile);
+            ShowListSong(json);
+            return;
         }
         else if (songList.Count < json.Count)
         {
@@ -1079,6 +1081,8 @@ public class UIManager : Singleton<UIManager>
                 num4 = num3;
             }
             Singleton<DataManager>.Instance.SaveData(userData, Singleton<DataManager>.Instance.UserDataFile);
+            ShowListSong(json);
+            return;
         }
         else
         {

@@ -191,6 +191,20 @@ namespace UnityEngine
             get { return task.IsCompleted; }
         }
 
+        // The loop gives a pending request a moment, so that frames stepped faster than real time
+        // (tests) still see loopback answers in order.
+        internal bool WaitDone()
+        {
+            try
+            {
+                task.Wait(TimeSpan.FromSeconds(5));
+            }
+            catch (AggregateException)
+            {
+            }
+            return task.IsCompleted;
+        }
+
         public string error
         {
             get { return task.IsFaulted ? task.Exception.InnerException.Message : null; }

@@ -218,8 +218,17 @@ namespace UnityEngine
         {
         }
 
-        public GameObject(string name) : this(name, typeof(Transform))
+        public GameObject(string name, params Type[] components) : this(name, Array.IndexOf(components, typeof(RectTransform)) >= 0 ? typeof(RectTransform) : typeof(Transform))
         {
+            foreach (Type t in components)
+            {
+                if (t == typeof(RectTransform)) continue;
+                var c = (Component)Activator.CreateInstance(t);
+                c.gameObject = this;
+                c.name = name;
+                this.components.Add(c);
+                Engine.Added(c);
+            }
         }
 
         internal GameObject(string name, Type transformType)
