@@ -109,10 +109,10 @@ public class AWSController : Singleton<AWSController>
                 callDone = true;
                 callFailed = true;
 
-                // This overload records the list row to dim while loading, but leaves index
-                // unchanged, so the done and failed handlers mark whatever song index was last
-                // set.
+                // This overload records the list row to dim while loading, and the index of the
+                // song that the done and failed handlers mark.
                 tmpTransform = trans;
+                index = Singleton<DataManager>.Instance._UserData.songList.FindIndex(s => s.song.Equals(songname));
 
                 webClient = new WebClient();
                 // File.Exists is false for a directory, so this test is always true;

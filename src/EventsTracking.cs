@@ -275,10 +275,14 @@ public class EventsTracking : Singleton<EventsTracking>
             PlayerPrefs.SetString(UserProperties.location, Singleton<GameController>.Instance._SceneUI.ToString());
             t_end = System.DateTime.Now;
             // TimeSpan.Minutes is only the minutes part, 0 to 59, and it drops hours. For example,
-            // 1 h 5 min adds 5, and under a minute adds 0. t_start is not reset, so each later
-            // focus loss adds the time counted again from Start.
+            // 1 h 5 min adds 5, and under a minute adds 0. t_start restarts when focus comes
+            // back, so each focus loss counts only its own stretch.
             float duration = (t_end - t_start).Minutes;
             SetTotalTime(duration);
+        }
+        else
+        {
+            t_start = System.DateTime.Now;
         }
     }
 

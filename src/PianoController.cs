@@ -593,7 +593,7 @@ public class PianoController : Singleton<PianoController>
     {
         timer = 0; gameTimer = 0; timeWait = 0; rewardDiamond = 0; countDiamond = 0;countdiamond = false;
         index = 0; nodeCount = 0; nodeGift = -1; callEnd = false; GameSetting.CurrentPerfect = 0;nodeChange = 0; nodeToShow = 0; currentPerfect = 0; currentCounting = 0;
-        counter = 0; shareable = true; menuable = true; restartable = true;
+        counter = 0; shareable = true; menuable = true; restartable = true; star = 0;
         txtScore.enabled = true;
         rewindSuccess = false;
 
@@ -1024,12 +1024,12 @@ public class PianoController : Singleton<PianoController>
     {
         ShopData shopdata = Singleton<DataManager>.Instance._ShopData;
         List<BarJson> barjson = shopdata.BlockBar;
-        // Unlocks bar slot 2 once. This save passes the user data while naming the shop data file.
+        // Unlocks bar slot 2 once.
         if (!barjson[2].bought)
         {
             barjson[2].bought = true;
             barjson[2].equiped = true;
-            Singleton<DataManager>.Instance.SaveData(data, Singleton<DataManager>.Instance.ShopDataFile);
+            Singleton<DataManager>.Instance.SaveData(shopdata, Singleton<DataManager>.Instance.ShopDataFile);
             Singleton<DataManager>.Instance.HandleEquipedClicked(2);
         }
         if (panelUnlockGift.transform.localScale.Equals(new Vector3(1f, 1f, 1f)))
@@ -2096,7 +2096,6 @@ public class PianoController : Singleton<PianoController>
     /// <summary>
     /// Rewards depend on the rolling TimesPlay count and the stars. A 3-star first play gives 45
     /// and resets the count. Any play that matches no rule gets 5. A collected gift adds 10 on top.
-    /// Because `star` is never cleared, it keeps the value from the last run that earned stars.
     /// </summary>
     void GameWinReward(UserData data)
     {

@@ -1178,10 +1178,9 @@ public class UIManager : Singleton<UIManager>
                     PlayerPosition.GetComponentInChildren<Text>().text = "You are 5% best of the world";
                 }
             }
-            else
+            else if (playerNo.Equals(0))
             {
-                // Every row that is not the player overwrites the message with the 5% text. Only a
-                // player row that comes last in the list keeps its computed percentage.
+                // Rows before the player's show the 5% text; the player's own line then stands.
                 PlayerPosition.SetActive(value: true);
                 PlayerPosition.GetComponentInChildren<Text>().text = "You are 5% best of the world";
             }
