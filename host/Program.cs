@@ -148,7 +148,7 @@ namespace Host
         }
 
         // Active, and not hidden by a zero scale on the way up (the menu hides panels that way).
-        static bool Shown(Transform t)
+        public static bool Shown(Transform t)
         {
             if (!t.gameObject.activeInHierarchy) return false;
             for (; t != null; t = t.parent)

@@ -67,6 +67,7 @@ namespace Host
             UIManager ui = canvas.AddComponent<UIManager>();
             ui.source = canvas.AddComponent<AudioSource>();
             ui.background = Clip("menu");
+            ui.source.clip = ui.background;
             aws.audioSource = ui.source;
             ui.visualize = canvas.AddComponent<AudioVisualize>();
             ui.parMainmenu = canvas.AddComponent<ParticleMainmenu>();
@@ -77,7 +78,7 @@ namespace Host
             Comp<Button>(notify).onClick.AddListener(ui.HideNotify);
             ui.Notify = notify;
             aws.Notify = notify;
-            shop.ShopPanel = Obj("ShopIAP", canvas.transform, false);
+            shop.ShopPanel = Obj("ShopIAPPanel", canvas.transform, false);
             Txt("ShopTitle", shop.ShopPanel.transform, "Diamond Shop");
             Btn("CloseShop", shop.ShopPanel.transform, () => shop.ShopPanel.SetActive(false));
 

@@ -54,6 +54,7 @@ namespace Facebook.Unity
 
         public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
         {
+            account = null;
             if (string.IsNullOrEmpty(DeviceAccount) || !DeviceAccount.Contains(":"))
             {
                 Debug.Log("[Facebook] no account on this device: login cancelled");
