@@ -10,6 +10,8 @@ using Newtonsoft.Json;
 using UnityEngine;
 using Xunit;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 /// <summary>
 /// One start of the game as host/ makes it: the same scene, a fresh data folder, the server
 /// stand-in on a free loopback port, and the player's input through the host's commands.
@@ -18,11 +20,16 @@ public class Game
 {
     static Server server;
     public static string Url;
+    public static readonly string Root = Path.Combine(Path.GetTempPath(), "game-tests");
     public readonly string Data;
     readonly Commands input = new Commands { Paced = false };
 
+    // GameSetting as the process starts; each start of the game begins from it.
+    static readonly Dictionary<System.Reflection.FieldInfo, object> settings = typeof(GameSetting).GetFields().ToDictionary(f => f, f => f.GetValue(null));
+
     static Game()
     {
+        if (Directory.Exists(Root)) Directory.Delete(Root, true);
         var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
         probe.Start();
         int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
@@ -34,12 +41,12 @@ public class Game
 
     public Game(string data = null, bool online = true, string facebook = null, Action<Game> before = null)
     {
-        Data = data ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        Data = data ?? Path.Combine(Root, Guid.NewGuid().ToString("N"));
         Engine.Reset();
         Engine.Log = TextWriter.Null;
         Engine.PersistentDataPath = Data;
         Engine.Reachability = online ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
-        typeof(GameSetting).TypeInitializer.Invoke(null, null);
+        foreach (var setting in settings) setting.Key.SetValue(null, setting.Value);
         FB.DeviceAccount = facebook;
         before?.Invoke(this);
         Host.Scene.Build(Url);

@@ -208,14 +208,15 @@ public class JobTests
     public void HeartsRefillOverTimeWithACountdown()
     {
         var game = Game.Returning(u => u.heart = 13);
-        GameSetting.TimeWaitHeart = 1;
+        GameSetting.TimeWaitHeart = 2;
         DataManager.Instance.SaveHeartCounter(DateTime.Now.AddSeconds(1).ToString());
         game.Wait(4f);
         Assert.Contains("HeartTimer: 00:0", game.Screen);
         Thread.Sleep(1100);
         game.Wait(0.1f);
         Assert.Equal(14, game.Saved.heart);
-        Thread.Sleep(1100);
+        Assert.Contains("HeartTimer: 00:0", game.Screen);
+        Thread.Sleep(2100);
         game.Wait(0.1f);
         Assert.Contains("Heart: 15/15", game.Screen);
         Assert.DoesNotContain("HeartTimer", game.Screen);

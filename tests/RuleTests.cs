@@ -124,7 +124,7 @@ public class RuleTests
     [Fact]
     public void TheBoardIsParsedWithBadFieldsAsZeroAndSortedBestFirst()
     {
-        string dir = Path.Combine(Path.GetTempPath(), "board-" + Guid.NewGuid().ToString("N"));
+        string dir = Path.Combine(Game.Root, "board");
         Directory.CreateDirectory(Path.Combine(dir, "pipe"));
         File.WriteAllText(Path.Combine(dir, "pipe", "20"), "Ann|50|111\nBad|x|y\nCid\nDee|70|555555\n");
         var game = Game.Returning(u => u.userID = "555555");
