@@ -47,11 +47,6 @@ namespace Facebook.Unity
 
         static string[] account;
 
-        public static bool IsLoggedIn
-        {
-            get { return account != null; }
-        }
-
         public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
         {
             account = null;

@@ -89,11 +89,6 @@ namespace UnityEngine
                 if (co.routine == routine) co.done = true;
         }
 
-        public void StopCoroutine(Coroutine co)
-        {
-            if (co != null) co.done = true;
-        }
-
         public void StopAllCoroutines()
         {
             foreach (Coroutine co in coroutines) co.done = true;
@@ -102,11 +97,6 @@ namespace UnityEngine
         public void Invoke(string methodName, float time)
         {
             invokes.Add(new KeyValuePair<string, float>(methodName, Time.time + time));
-        }
-
-        public void CancelInvoke()
-        {
-            invokes.Clear();
         }
 
         public static void print(object message)

@@ -79,11 +79,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            return (T)FindObjectOfType(typeof(T));
-        }
-
         static GameObject RootOf(Object o)
         {
             return o is Component c ? c.gameObject : (GameObject)o;

@@ -40,16 +40,9 @@ namespace UnityEngine
             this.z = z;
         }
 
-        public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
-
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
-        public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
         public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
-        public static Vector3 operator *(float d, Vector3 a) { return a * d; }
-        public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
-        public static bool operator ==(Vector3 a, Vector3 b) { return a.Equals(b); }
-        public static bool operator !=(Vector3 a, Vector3 b) { return !a.Equals(b); }
 
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
         {
@@ -115,7 +108,6 @@ namespace UnityEngine
         public static Color red { get { return new Color(1f, 0f, 0f); } }
 
         public static Color operator -(Color x, Color y) { return new Color(x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a); }
-        public static Color operator +(Color x, Color y) { return new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a); }
 
         public static implicit operator Color(Color32 c) { return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f); }
         public static implicit operator Color32(Color c)
@@ -160,13 +152,10 @@ namespace UnityEngine
         public const float Deg2Rad = MathF.PI / 180f;
 
         public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
-        public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
         public static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
         public static float Floor(float v) { return MathF.Floor(v); }
         public static float Abs(float v) { return MathF.Abs(v); }
         public static int Max(int a, int b) { return Math.Max(a, b); }
-        public static float Max(float a, float b) { return MathF.Max(a, b); }
-        public static float Min(float a, float b) { return MathF.Min(a, b); }
         public static int Min(int a, int b) { return Math.Min(a, b); }
         // Unity rounds halves to even, as Math.Round does.
         public static int RoundToInt(float v) { return (int)Math.Round(v); }
