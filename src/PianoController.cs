@@ -1893,6 +1893,7 @@ public class PianoController : Singleton<PianoController>
         BlockBarObj.SetActive(false);
         BlockBarObj.transform.position = new Vector3(2.7f, -2.75f, 0f);
         StopAllCoroutines();
+        CancelInvoke("EndlessMode");
         rewindCashValue = GameSetting.RewindCashValue;
         panelGamewin.SetActive(true);
         DoubleReward.SetActive(true);

@@ -1,7 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Threading;
+using Host;
 using UnityEngine;
 using Xunit;
 
@@ -166,18 +169,23 @@ public class JobTests
         game.Wait(2.1f);
         game.Play(34f);
         Assert.Equal(1.25f, Time.timeScale);
+        // A miss once the loop's last (20th) note is out, when the next loop is already due.
+        FieldInfo index = typeof(PianoController).GetField("index", BindingFlags.Instance | BindingFlags.NonPublic);
+        while ((int)index.GetValue(PianoController.Instance) < 20) game.Play(Commands.FrameTime);
         game.Miss();
         game.Do("click CloseRewind");
         Assert.Contains("WinTotalPerfect: Total Perfect:", game.Screen);
-        Assert.True(PianoController.Instance.stars[2].transform.parent.gameObject.activeSelf);
-        game.Wait(2f);
-        Assert.True(PianoController.Instance.stars[0].activeSelf);
+        game.Wait(10f);
+        Assert.Empty(Game.Notes);
         int best = game.Saved.songList[1].highScore;
         Assert.Contains("WinBest: Best Score:" + best, game.Screen);
         Assert.True(best > 40);
+        int ratio = int.Parse(Regex.Match(game.Screen, @"WinPerfect: Perfect:(\d+) %").Groups[1].Value);
+        int earned = ratio >= 80 ? 3 : ratio > 30 ? 2 : ratio > 1 ? 1 : 0;
+        Assert.Equal(new[] { 0, 1, 2 }.Select(i => i < earned), PianoController.Instance.stars.Select(s => s.activeSelf));
         int diamonds = game.Saved.diamond;
         int reward = diamonds - before;
-        Assert.True(reward >= 5);
+        Assert.Equal(new[] { 5, 10, 20, 45 }[earned], reward);
         game.Do("click DoubleReward");
         Assert.Equal(diamonds + reward, game.Saved.diamond);
         Assert.Empty(game.Shown("DoubleReward"));

@@ -99,6 +99,11 @@ namespace UnityEngine
             invokes.Add(new KeyValuePair<string, float>(methodName, Time.time + time));
         }
 
+        public void CancelInvoke(string methodName)
+        {
+            invokes.RemoveAll(i => i.Key == methodName);
+        }
+
         public static void print(object message)
         {
             Debug.Log(message);
