@@ -157,13 +157,15 @@ namespace Host
         }
 
         /// <summary>
-        /// The screen as text: the scene, the texts shown, the notes and the bar.
+        /// The screen as text: the scene, the music playing, the texts shown, the notes and the bar.
         /// </summary>
         public static string Show()
         {
             var text = new StringBuilder("scene: " + GameController.Instance._SceneUI + "\n");
             foreach (GameObject go in Engine.All())
             {
+                AudioSource audio = go.GetComponent<AudioSource>();
+                if (audio != null && audio.isActiveAndEnabled && audio.isPlaying && audio.clip != null) text.Append("  music: " + audio.clip.name + "\n");
                 if (!Shown(go.transform)) continue;
                 Text t = go.GetComponent<Text>();
                 if (t != null && t.enabled && t.text.Length > 0) text.Append("  " + go.name + ": " + t.text.Trim() + "\n");

@@ -259,7 +259,9 @@ public class JobTests
         game = Game.Returning();
         game.Wait(4f);
         game.Do("click Ranking", "click FacebookLogin");
-        Assert.Equal("", game.Saved.userID);
+        game.Wait(7f);
+        Assert.Single(game.Shown("FacebookLogin"));
+        Assert.Empty(game.Shown("WorldCell(Clone)"));
     }
 
     [Fact]
@@ -275,6 +277,7 @@ public class JobTests
         string screen = game.Screen;
         Assert.True(screen.IndexOf("WorldCellName: Bob") < screen.IndexOf("WorldCellName: Eve"));
         Assert.True(screen.IndexOf("WorldCellName: Eve") < screen.IndexOf("WorldCellName: Cid"));
+        Assert.Contains("WorldCellName: Eve\n  WorldCellScore: " + game.Saved.songList.Sum(s => s.highScore) + "\n", screen);
         int rank = LeaderboardRank("Eve", out int rows);
         Assert.Contains("You are " + (100 - (int)((float)rank / rows * 100f)) + "% best of the world", screen);
     }
@@ -299,8 +302,7 @@ public class JobTests
         game.Do("click Share");
         byte[] png = File.ReadAllBytes(Path.Combine(game.Data, "screenshot.png"));
         Assert.Equal(new byte[] { 137, 80, 78, 71 }, png.Take(4).ToArray());
-        Assert.Contains("\"event\":\"share\"", game.Analytics);
-        Assert.Contains("\"SongName\":\"Accomplishments\"", game.Analytics);
+        Assert.Contains(game.Analytics.Split('\n'), line => line.Contains("\"event\":\"share\"") && line.Contains("\"SongName\":\"Accomplishments\""));
     }
 
     [Fact]

@@ -37,7 +37,7 @@ public class RuleTests
         }
         piano.OnPerfectChange(NodeType.Normal, at, 7, 1);
         Assert.Equal("15", piano.txtScore.text);
-        piano.OnPerfectChange(NodeType.Normal, at, 7, 1);
+        piano.OnPerfectChange(NodeType.Normal, at, 8, 1);
         Assert.Equal("18", piano.txtScore.text);
         piano.OnScoreChange(NodeType.Normal, at, 1);
         game.Wait(0.02f);
