@@ -789,6 +789,7 @@ public class PianoController : Singleton<PianoController>
             Time.timeScale = 1f;
             rewindcounter = 10;
             StopAllCoroutines();
+            CancelInvoke("EndlessMode");
             if (!GameSetting.EndlessMode)
             {
                 tempTime = audioSource.time;
@@ -1199,6 +1200,7 @@ public class PianoController : Singleton<PianoController>
                 GameSetting.PerfectInNornamMode = perfect;
                 GameSetting.ScoreInNormalMode = score;
             }
+            StopAllCoroutines();
             SceneEnable();
         }
     }
@@ -1893,7 +1895,6 @@ public class PianoController : Singleton<PianoController>
         BlockBarObj.SetActive(false);
         BlockBarObj.transform.position = new Vector3(2.7f, -2.75f, 0f);
         StopAllCoroutines();
-        CancelInvoke("EndlessMode");
         rewindCashValue = GameSetting.RewindCashValue;
         panelGamewin.SetActive(true);
         DoubleReward.SetActive(true);

@@ -173,6 +173,7 @@ public class JobTests
         FieldInfo index = typeof(PianoController).GetField("index", BindingFlags.Instance | BindingFlags.NonPublic);
         while ((int)index.GetValue(PianoController.Instance) < 20) game.Play(Commands.FrameTime);
         game.Miss();
+        game.Wait(6f);
         game.Do("click CloseRewind");
         Assert.Contains("WinTotalPerfect: Total Perfect:", game.Screen);
         game.Wait(10f);
@@ -181,6 +182,7 @@ public class JobTests
         Assert.Contains("WinBest: Best Score:" + best, game.Screen);
         Assert.True(best > 40);
         int ratio = int.Parse(Regex.Match(game.Screen, @"WinPerfect: Perfect:(\d+) %").Groups[1].Value);
+        Assert.True(ratio <= 100);
         int earned = ratio >= 80 ? 3 : ratio > 30 ? 2 : ratio > 1 ? 1 : 0;
         Assert.Equal(new[] { 0, 1, 2 }.Select(i => i < earned), PianoController.Instance.stars.Select(s => s.activeSelf));
         int diamonds = game.Saved.diamond;
@@ -189,6 +191,39 @@ public class JobTests
         game.Do("click DoubleReward");
         Assert.Equal(diamonds + reward, game.Saved.diamond);
         Assert.Empty(game.Shown("DoubleReward"));
+    }
+
+    [Fact]
+    public void ARevivalAfterALoopsLastNotePlaysItsNotesAgainThenTheNextLoop()
+    {
+        var game = Game.Returning(u => { u.passedunlook = true; u.diamond = 20; });
+        game.Wait(4f);
+        game.Do("click Play 2");
+        game.Wait(2.1f);
+        game.Play(34f);
+        FieldInfo index = typeof(PianoController).GetField("index", BindingFlags.Instance | BindingFlags.NonPublic);
+        while ((int)index.GetValue(PianoController.Instance) < 20) game.Play(Commands.FrameTime);
+        game.Miss();
+        game.Do("click RewindByDiamonds");
+        int last = (int)index.GetValue(PianoController.Instance), reached = last, loops = 0;
+        bool fell = false;
+        for (float t = 0; t < 10f || loops == 0 && t < 30f; t += Commands.FrameTime)
+        {
+            game.Play(Commands.FrameTime);
+            int now = (int)index.GetValue(PianoController.Instance);
+            if (now < last)
+            {
+                if (++loops == 1) t = 0;
+                Assert.Equal(1.5f, Time.timeScale);
+            }
+            if (loops == 0) reached = now;
+            fell |= loops > 0 && Game.Notes.Count > 0;
+            last = now;
+            Assert.False(PianoController.Instance.panelGamewin.activeSelf);
+        }
+        Assert.Equal(20, reached);
+        Assert.Equal(1, loops);
+        Assert.True(fell);
     }
 
     [Fact]
