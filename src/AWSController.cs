@@ -101,6 +101,7 @@ public class AWSController : Singleton<AWSController>
                 // Starting at -1 gives Update one extra second of timeout budget before timer
                 // reaches the usual range.
                 timer = -1;
+                progress = 0;
                 downloadingMp3 = true;
                 downloadingJson = true;
 
@@ -156,6 +157,7 @@ public class AWSController : Singleton<AWSController>
         jsonSavePath = Application.persistentDataPath + dataSavePath + songname + dataExtent;
 
         timer = -1;
+        progress = 0;
         downloadingMp3 = true;
         downloadingJson = true;
 
@@ -216,9 +218,10 @@ public class AWSController : Singleton<AWSController>
         WebClient wc = new WebClient();
         wc.DownloadStringAsync(new Uri(url));
 
-        wc.DownloadFileCompleted += (sender, e) =>
+        wc.DownloadStringCompleted += (sender, e) =>
         {
             action += SetString;
+            action(e.Result);
         };
     }
     void SetString(string val)
@@ -236,9 +239,11 @@ public class AWSController : Singleton<AWSController>
 
     public void Completed(object sender, System.ComponentModel.AsyncCompletedEventArgs args)
     {
-        // Set even when the transfer failed or was cancelled, so Update treats any completion as
-        // done.
+        // A failed or cancelled transfer ends the wait as a timeout does, so Update runs the
+        // failure handler instead of the done handler.
         downloadingMp3 = false;
+        if (args.Error != null)
+            timer = timeOut;
     }
 
     public void ProgressChanged1(object sender, System.Net.DownloadProgressChangedEventArgs args)
@@ -249,6 +254,8 @@ public class AWSController : Singleton<AWSController>
     public void Completed1(object sender, System.ComponentModel.AsyncCompletedEventArgs args)
     {
         downloadingJson = false;
+        if (args.Error != null)
+            timer = timeOut;
     }
 
     void Update()
@@ -261,16 +268,17 @@ public class AWSController : Singleton<AWSController>
                 timer += Time.deltaTime;
 
             // Success requires both flags to be cleared before the timer reaches timeOut; callDone
-            // keeps DownloadDoneHandle from running again on later frames.
+            // keeps DownloadDoneHandle from running again on later frames. Reaching timeOut, or a
+            // failed transfer, runs the failure handler as a lost connection does.
             if (timer < timeOut && callDone && !downloadingMp3 && !downloadingJson)
             {
                 timer = 0;
                 DownloadDoneHandle();
             }
 
-            else if (downloadingMp3 || downloadingJson)
+            else if (downloadingMp3 || downloadingJson || timer >= timeOut)
             {
-                if (!CheckInternet())
+                if (!CheckInternet() || timer >= timeOut)
                 {
                     if (callFailed)
                     {
@@ -346,7 +354,11 @@ public class AWSController : Singleton<AWSController>
     void DownloadFailedHandle()
     {
         // One-shot: later frames with no connection will not show the error or repeat the cleanup.
+        // The transfers still running are cancelled, and the done handler cannot run after this.
         callFailed = false;
+        callDone = false;
+        webClient.CancelAsync();
+        webClient1.CancelAsync();
 
         //reload
         if (tmpTransform != null)

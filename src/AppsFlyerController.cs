@@ -34,8 +34,6 @@ public class AppsFlyerController : Singleton<AppsFlyerController>
 
 	public void SendEvent(string eventname)
     {
-		AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
-		jo.Call<bool>("moveTaskToBack", true);
+		AppsFlyer.trackRichEvent(eventname, new Dictionary<string, string>());
 	}
 }

@@ -274,10 +274,9 @@ public class EventsTracking : Singleton<EventsTracking>
         {
             PlayerPrefs.SetString(UserProperties.location, Singleton<GameController>.Instance._SceneUI.ToString());
             t_end = System.DateTime.Now;
-            // TimeSpan.Minutes is only the minutes part, 0 to 59, and it drops hours. For example,
-            // 1 h 5 min adds 5, and under a minute adds 0. t_start restarts when focus comes
-            // back, so each focus loss counts only its own stretch.
-            float duration = (t_end - t_start).Minutes;
+            // The whole span in minutes, hours included: 1 h 5 min adds 65, 30 s adds 0.5. t_start
+            // restarts when focus comes back, so each focus loss counts only its own stretch.
+            float duration = (float)(t_end - t_start).TotalMinutes;
             SetTotalTime(duration);
         }
         else

@@ -44,10 +44,10 @@ public class LoadingController : MonoBehaviour
         }
         else if (timer>2 && timer <= 2.5)
         {
-            // Subtracting 0.6 alpha per second over this half-second window removes about 0.3, so
-            // the logo ends partly visible before it is hidden.
+            // Subtracting 2 alpha per second over this half-second window fades the logo out
+            // before it is hidden.
             Image i = Image[1].transform.GetComponent<Image>();
-            i.color -= new Color(0, 0, 0, 0.6f * Time.deltaTime);
+            i.color -= new Color(0, 0, 0, 2f * Time.deltaTime);
         }
         else if(timer > 2.5 && timer<=3.5)
         {

@@ -930,10 +930,9 @@ public class UIManager : Singleton<UIManager>
             {
                 songlstSong.Add(songList[j].song);
             }
-            // These are the names that exist locally but not on the server. In this branch they
-            // are compared against server songs, so no entry from this list can match and none is
-            // added. Local songs missing from the server are therefore dropped.
-            List<string> list = songlstSong.Except(jsonSong).ToList();
+            // These are the names that are on the server but not yet local; they are added with
+            // bought false and zero scores. Local songs missing from the server are dropped.
+            List<string> list = jsonSong.Except(songlstSong).ToList();
             for (int k = 0; k < json.Count; k++)
             {
                 for (int l = 0; l < songList.Count; l++)
@@ -1088,8 +1087,7 @@ public class UIManager : Singleton<UIManager>
         {
             print(" Game & Data is UpToDate ");
             // This branch does not persist anything. A server song with no local name match gets
-            // no cell at all. highScore is not copied into the cell data here, unlike in the merge
-            // branches.
+            // no cell at all.
             for (int num5 = 0; num5 < json.Count; num5++)
             {
                 for (int num3 = 0; num3 < songList.Count; num3++)
@@ -1108,6 +1106,7 @@ public class UIManager : Singleton<UIManager>
                             ads = json[num5].ads,
                             price = json[num5].price,
                             bought = songList[num3].bought,
+                            highScore = songList[num3].highScore,
                             perfectPercent = songList[num3].perfectPercent
                         };
                         component.Data = data;
@@ -1330,19 +1329,18 @@ public class UIManager : Singleton<UIManager>
                 animator.enabled = true;
                 StartCoroutine(LoadGameSceneAsync());
                 List<SongJson> songList = Singleton<DataManager>.Instance._UserData.songList;
-                // This scans the whole song list, not only the chosen song. SongTypeUnlock ends up
-                // reflecting the last song that has ads or price above zero. If no song has
-                // either, the value from an earlier play is kept.
-                for (int i = 0; i < songList.Count; i++)
+                // SongTypeUnlock follows the chosen song: unlocked by ads, by diamonds, or free.
+                if (songList[songindex].ads > 0)
                 {
-                    if (songList[i].ads > 0)
-                    {
-                        GameSetting.SongTypeUnlock = "UnlockbyAds";
-                    }
-                    else if (songList[i].price > 0)
-                    {
-                        GameSetting.SongTypeUnlock = "UnloclbyDiamond";
-                    }
+                    GameSetting.SongTypeUnlock = "UnlockbyAds";
+                }
+                else if (songList[songindex].price > 0)
+                {
+                    GameSetting.SongTypeUnlock = "UnloclbyDiamond";
+                }
+                else
+                {
+                    GameSetting.SongTypeUnlock = "Default";
                 }
                 if (CheckInternet())
                 {

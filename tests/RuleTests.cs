@@ -100,6 +100,44 @@ public class RuleTests
     }
 
     [Fact]
+    public void AFailedATimedOutOrAnInterruptedDownloadEndsInTheMenuWithTheSongUnmarked()
+    {
+        Action<UserData> saved = u => u.songList.Add(new SongJson { index = 7, song = "Missing", displayName = "Missing" });
+        var silent = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        silent.Start();
+        try
+        {
+            foreach (string failure in new[] { "not found", "network off", "time out" })
+            {
+                var game = Game.Returning(saved, online: false);
+                game.Wait(4f);
+                AWSController aws = AWSController.Instance;
+                if (failure != "not found") aws.AWSSongURL = "http://127.0.0.1:" + ((System.Net.IPEndPoint)silent.LocalEndpoint).Port + "/";
+                if (failure == "time out") aws.timeOut = 2f;
+                game.Do("click Notify", "network on", "click Play 8");
+                Assert.Equal(SceneUI.Downloading, game.SceneUI);
+                if (failure == "network off") game.Do("network off");
+                game.WaitUntil(() => game.SceneUI == SceneUI.Menu);
+                Assert.Contains("NotifyText: Error, Try Again Later", game.Screen);
+                if (failure == "network off")
+                {
+                    byte[] empty = System.Text.Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 0\r\n\r\n");
+                    while (silent.Pending())
+                        using (var answer = silent.AcceptSocket()) answer.Send(empty, 0, empty.Length, System.Net.Sockets.SocketFlags.None, out _);
+                    game.WaitUntil(() => !aws.downloadingMp3 && !aws.downloadingJson);
+                    game.Wait(0.1f);
+                    Assert.Equal(SceneUI.Menu, game.SceneUI);
+                }
+                Assert.False(game.Saved.songList[7].downloaded);
+            }
+        }
+        finally
+        {
+            silent.Stop();
+        }
+    }
+
+    [Fact]
     public void AShorterServerListDropsOldSongsAndAnEqualOneSavesNothing()
     {
         var game = Game.Returning(u =>
@@ -146,9 +184,9 @@ public class RuleTests
         FieldInfo start = typeof(EventsTracking).GetField("t_start", BindingFlags.Instance | BindingFlags.NonPublic);
         start.SetValue(EventsTracking.Instance, DateTime.Now.AddMinutes(-2.5));
         game.Do("focus off");
-        Assert.Equal(2f, EventsTracking.Instance.GetTotalTime());
+        Assert.Equal(2.5, EventsTracking.Instance.GetTotalTime(), 2);
         game.Do("focus on", "focus off");
-        Assert.Equal(2f, EventsTracking.Instance.GetTotalTime());
+        Assert.Equal(2.5, EventsTracking.Instance.GetTotalTime(), 2);
     }
 
     [Fact]

@@ -97,4 +97,11 @@ public static class AppsFlyer
     {
         AnalyticsLog.Write("AppsFlyer", "loadConversionData", new Dictionary<string, object> { { "callbackObject", callbackObject } });
     }
+
+    public static void trackRichEvent(string eventName, Dictionary<string, string> eventValues)
+    {
+        var values = new Dictionary<string, object>();
+        foreach (var pair in eventValues) values[pair.Key] = pair.Value;
+        AnalyticsLog.Write("AppsFlyer", eventName, values);
+    }
 }

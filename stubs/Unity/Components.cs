@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's components and assets (audio, sprites, textures, animator,
-// particles, 2D physics, WWW, Android bridge), written for this project from what the game's
+// particles, 2D physics, WWW), written for this project from what the game's
 // scripts call. There is no renderer, mixer or phone: each keeps its state only. Not Unity's code.
 using System;
 using System.IO;
@@ -228,36 +228,6 @@ namespace UnityEngine
         public static string EscapeURL(string s)
         {
             return Uri.EscapeDataString(s);
-        }
-    }
-
-    // No phone: each call prints what it would do there.
-    public class AndroidJavaObject
-    {
-        protected readonly string className;
-
-        public AndroidJavaObject(string className)
-        {
-            this.className = className;
-        }
-
-        public T Call<T>(string method, params object[] args)
-        {
-            Debug.Log("[Android] " + className + "." + method + "(" + string.Join(", ", args) + ")");
-            return default(T);
-        }
-
-        public T GetStatic<T>(string field)
-        {
-            Debug.Log("[Android] " + className + "." + field);
-            return (T)Activator.CreateInstance(typeof(T), className + "." + field);
-        }
-    }
-
-    public class AndroidJavaClass : AndroidJavaObject
-    {
-        public AndroidJavaClass(string className) : base(className)
-        {
         }
     }
 }
