@@ -49,9 +49,9 @@ public class NodeController : MonoBehaviour
         // Distance of the accelerating stretch; 4.25 matches the upper bound Update uses for the
         // accelerating zone.
         stretch = GameSetting.GameHeight - GameSetting.HeightTool - 4.25f;
-        // Added to velo every frame in the accelerating zone, so the note speeds up per frame
-        // rather than per second.
-        veloAfter = 1.25f * (stretch / time);
+        // Added to velo per second in the accelerating zone: the gain of a frame at 60 frames a
+        // second, so the note falls in the same time at any frame rate.
+        veloAfter = 1.25f * (stretch / time) * 60f;
         call = true;
     }
     /// <summary>
@@ -95,7 +95,7 @@ public class NodeController : MonoBehaviour
             {
                 if (transform.position.y > GameSetting.GameEnd - 3f)
                 {
-                    velo += veloAfter;
+                    velo += veloAfter * Time.deltaTime;
                     transform.position -= new Vector3(0, velo, 0) * .95f * Time.deltaTime;
                 }
             }
@@ -128,7 +128,7 @@ public class NodeController : MonoBehaviour
                         SetUpTrailGradient();
                     }
                 }
-                velo += veloAfter;
+                velo += veloAfter * Time.deltaTime;
                 transform.position -= new Vector3(0, velo, 0) * .95f * Time.deltaTime;
                 CheckTriggerBlockBar(BlockBarMovement.Instance.BlockBarPos);
             }
@@ -245,42 +245,42 @@ public class NodeController : MonoBehaviour
             case 1:
                 gradient.SetKeys(
                     new GradientColorKey[] { new GradientColorKey(Color.white, 0.0f) },
-                    new GradientAlphaKey[] { new GradientAlphaKey(.5f, 0.0f), new GradientAlphaKey(0.0f, 0.0f) }
+                    new GradientAlphaKey[] { new GradientAlphaKey(.5f, 0.0f), new GradientAlphaKey(0.0f, 1.0f) }
                 );
                 _TrailRenderer.colorGradient = gradient;
                 break;
             case 2:
                 gradient.SetKeys(
                     new GradientColorKey[] { new GradientColorKey( new Color(0,0.87f,0.368f), 0.0f) },
-                    new GradientAlphaKey[] { new GradientAlphaKey(.6f, 0.0f), new GradientAlphaKey(0.1f, 0.0f) }
+                    new GradientAlphaKey[] { new GradientAlphaKey(.6f, 0.0f), new GradientAlphaKey(0.1f, 1.0f) }
                 );
                 _TrailRenderer.colorGradient = gradient;
                 break;
             case 3:
                 gradient.SetKeys(
                     new GradientColorKey[] { new GradientColorKey(new Color(0.89f,0.231f,1), 0.0f) },
-                    new GradientAlphaKey[] { new GradientAlphaKey(.7f, 0.0f), new GradientAlphaKey(0.2f, 0.0f) }
+                    new GradientAlphaKey[] { new GradientAlphaKey(.7f, 0.0f), new GradientAlphaKey(0.2f, 1.0f) }
                 );
                 _TrailRenderer.colorGradient = gradient;
                 break;
             case 4:
                 gradient.SetKeys(
                     new GradientColorKey[] { new GradientColorKey(new Color(1,0.819f, 0.498f), 0.0f) },
-                    new GradientAlphaKey[] { new GradientAlphaKey(.8f, 0.0f), new GradientAlphaKey(0.3f, 0.0f) }
+                    new GradientAlphaKey[] { new GradientAlphaKey(.8f, 0.0f), new GradientAlphaKey(0.3f, 1.0f) }
                 );
                 _TrailRenderer.colorGradient = gradient;
                 break;
             case 5:
                 gradient.SetKeys(
                     new GradientColorKey[] { new GradientColorKey(new Color(1,0.266f,0.321f), 0.0f) },
-                    new GradientAlphaKey[] { new GradientAlphaKey(.9f, 0.0f), new GradientAlphaKey(0.4f, 0.0f) }
+                    new GradientAlphaKey[] { new GradientAlphaKey(.9f, 0.0f), new GradientAlphaKey(0.4f, 1.0f) }
                 );
                 _TrailRenderer.colorGradient = gradient;
                 break;
             default:
                 gradient.SetKeys(
                     new GradientColorKey[] { new GradientColorKey(Color.white, 0.0f) },
-                    new GradientAlphaKey[] { new GradientAlphaKey(.5f, 0.0f), new GradientAlphaKey(0.0f, 0.0f) }
+                    new GradientAlphaKey[] { new GradientAlphaKey(.5f, 0.0f), new GradientAlphaKey(0.0f, 1.0f) }
                 );
                 _TrailRenderer.colorGradient = gradient;
                 break;

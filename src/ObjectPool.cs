@@ -58,9 +58,8 @@ public class ObjectPooler : Singleton<ObjectPooler>
     public GameObject GetPooledObject(int index)
     {
         int siz = pooledObjectsList[index].Count;
-        // Covers every slot except the last returned one; that one is only reused after a full
-        // wrap finds nothing.
-        for (int i = positions[index] + 1; i < positions[index] + pooledObjectsList[index].Count; i++)
+        // Covers every slot, the last returned one last.
+        for (int i = positions[index] + 1; i <= positions[index] + pooledObjectsList[index].Count; i++)
         {
             if (!pooledObjectsList[index][i % siz].activeInHierarchy)
             {

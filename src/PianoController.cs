@@ -358,8 +358,8 @@ public class PianoController : Singleton<PianoController>
         p_end = DateTime.Now;
 
         TimeSpan playtime = p_end - p_start;
-        // Only the whole-minutes part of the span is sent. A 90 s session is reported as 1.
-        float time = playtime.Minutes;
+        // The whole span is sent in minutes. A 90 s session is reported as 1.5.
+        float time = (float)playtime.TotalMinutes;
         Singleton<EventsTracking>.Instance.SetPlayTime(time);
 
         BlockBarObj.SetActive(false);
@@ -1154,7 +1154,7 @@ public class PianoController : Singleton<PianoController>
         }
         else
         {
-            Time.timeScale = 1f;
+            Time.timeScale = tempTimeScale;
             gameState = GameState.Playing;
             audioSource.UnPause();
         }
@@ -2170,8 +2170,7 @@ public class PianoController : Singleton<PianoController>
         }
         if (GameSetting.Gift)
         {
-            // The choice is fixed to 1, so the diamond branch is always taken. That branch adds
-            // the gift total, diamond, not just the 10 extra.
+            // The choice is fixed to 1, so the diamond branch is always taken: 10 extra diamonds.
             int val = 1;
             if (val.Equals(0))
             {
@@ -2184,7 +2183,7 @@ public class PianoController : Singleton<PianoController>
                 diamond += 10;
                 rewardDiamond += 10;
                 txtReward.text = " + " + diamond;
-                data.diamond += diamond;
+                data.diamond += 10;
             }
             GameSetting.Gift = false;
         }
@@ -2277,11 +2276,12 @@ public class PianoController : Singleton<PianoController>
     }
 
     /// <summary>
-    /// The screen capture runs straight away, within the same frame the button was clicked. The
-    /// file is written synchronously, so the wait loop normally ends at once.
+    /// The screen is captured at the end of the frame, once it is rendered. The file is written
+    /// synchronously, so the wait loop normally ends at once.
     /// </summary>
     IEnumerator delayedShare(string screenShotPath, string text)
     {
+        yield return new WaitForEndOfFrame();
         var screenTexture = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, true);
         screenTexture.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
         screenTexture.Apply();
@@ -2429,12 +2429,13 @@ public class PianoController : Singleton<PianoController>
     }
     /// <summary>
     /// Closing the notice also closes the rewind panel and ends the run with the current
-    /// rewindType.
+    /// rewindType, unless the run has already ended in a win.
     /// </summary>
     void HideNotify()
     {
         Notify.SetActive(false);
-        StartCoroutine(CloseRewindPanel(rewindType));
+        if (!panelGamewin.activeSelf)
+            StartCoroutine(CloseRewindPanel(rewindType));
     }
 
     /// <summary>

@@ -19,8 +19,8 @@ public class StarEffectController : MonoBehaviour
     {
         timer += Time.deltaTime;
 
-        // Scale grows 1.6 per second to 0.8 at half a second, then shrinks 2 per second to about
-        // zero by 0.9; removed after one second.
+        // Scale grows 1.6 per second to 0.8 at half a second, then shrinks at the same rate back
+        // to zero by one second, when it is removed.
         if (timer > 1)
         {
             Destroy(gameObject);
@@ -31,7 +31,7 @@ public class StarEffectController : MonoBehaviour
         }
         else
         {
-            transform.GetComponent<RectTransform>().localScale -= new Vector3(0.2f, 0.2f, 0.2f) * 10f * Time.deltaTime;
+            transform.GetComponent<RectTransform>().localScale -= new Vector3(0.2f, 0.2f, 0.2f) * 8f * Time.deltaTime;
         }
     }
 }

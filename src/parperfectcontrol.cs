@@ -13,7 +13,7 @@ public class parperfectcontrol : MonoBehaviour
 
     private void Fall()
     {
-        if (Time.timeScale.Equals(1)) { speedByTime = 1; }
+        if (Time.timeScale <= 1) { speedByTime = 1; }
         else if (Time.timeScale > 1) { speedByTime = 2 * Time.timeScale; }
         float rnd = Random.Range(0f, 1f);
 

@@ -188,7 +188,10 @@ public class JobTests
         int diamonds = game.Saved.diamond;
         int reward = diamonds - before;
         Assert.Equal(new[] { 5, 10, 20, 45 }[earned], reward);
-        game.Do("click DoubleReward");
+        game.Do("network off", "click DoubleReward");
+        game.Wait(1.1f);
+        Assert.Equal(diamonds, game.Saved.diamond);
+        game.Do("network on", "click DoubleReward");
         Assert.Equal(diamonds + reward, game.Saved.diamond);
         Assert.Empty(game.Shown("DoubleReward"));
     }

@@ -49,9 +49,9 @@ public class RuleTests
     public void WinRewardsFollowTheTableAndARunWithoutStarsGetsTheSmallest()
     {
         var game = InGame();
-        int[] perfects = { 20, 0, 10 };
-        int[] rewards = { 45, 5, 15 };
-        for (int run = 0; run < 3; run++)
+        int[] perfects = { 20, 0, 10, 0 };
+        int[] rewards = { 45, 5, 15, 15 };
+        for (int run = 0; run < 4; run++)
         {
             if (run > 0)
             {
@@ -59,6 +59,7 @@ public class RuleTests
             }
             int before = DataManager.Instance._UserData.diamond;
             GameSetting.PerfectInNornamMode = perfects[run];
+            GameSetting.Gift = run == 3;
             PianoController.Instance.Gamewin();
             Assert.Equal(before + rewards[run], game.Saved.diamond);
         }
@@ -157,6 +158,40 @@ public class RuleTests
         game.Wait(4f);
         Assert.Equal(saved, File.ReadAllText(file));
         Assert.Equal(8, game.Shown("SongCell(Clone)").Count());
+    }
+
+    [Fact]
+    public void ANoteFallsToTheBarInTheSameTimeAtThirtyAndSixtyFramesASecond()
+    {
+        float[] fall = new float[2];
+        float[] steps = { 1f / 60f, 1f / 30f };
+        for (int i = 0; i < 2; i++)
+        {
+            InGame();
+            GameObject note;
+            while ((note = GameObject.FindGameObjectsWithTag("Node").FirstOrDefault()) == null) Engine.Step(steps[i]);
+            while (note.transform.position.y >= GameSetting.FreeFallHeight) Engine.Step(steps[i]);
+            for (; note.activeSelf && note.transform.position.y > -2.7f; fall[i] += steps[i]) Engine.Step(steps[i]);
+        }
+        Assert.InRange(fall[1] - fall[0], -0.05f, 0.05f);
+    }
+
+    [Fact]
+    public void ThePoolHandsOutItsOnlyFreeNoteWithoutGrowing()
+    {
+        var game = Game.Returning();
+        game.Wait(4f);
+        var notes = ObjectPooler.Instance.GetAllPooledObjects(0);
+        int size = notes.Count;
+        GameObject last = null;
+        for (int i = 0; i < size; i++)
+        {
+            last = ObjectPooler.Instance.GetPooledObject(0);
+            last.SetActive(true);
+        }
+        last.SetActive(false);
+        Assert.Same(last, ObjectPooler.Instance.GetPooledObject(0));
+        Assert.Equal(size, notes.Count);
     }
 
     [Fact]

@@ -57,6 +57,11 @@ namespace UnityEngine
         }
     }
 
+    // Resumes in the coroutine pass of the next frame, after every Update: there is no rendering.
+    public class WaitForEndOfFrame : YieldInstruction
+    {
+    }
+
     public class MonoBehaviour : Behaviour
     {
         internal List<Coroutine> coroutines = new List<Coroutine>();
