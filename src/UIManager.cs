@@ -810,27 +810,27 @@ public class UIManager : Singleton<UIManager>
         {
             UnityEngine.Object.Destroy(item.gameObject);
         }
-        foreach (BarJson item2 in json)
+        foreach (BarJson barData in json)
         {
             GameObject obj = UnityEngine.Object.Instantiate(BarCell, BarScrollView.transform);
             BarDefine component = obj.GetComponent<BarDefine>();
-            component.Data = item2;
+            component.Data = barData;
             component.SetUI();
         }
         // Every equipped entry overwrites the display. If several are flagged, the last one wins.
         // The texture must exist in Resources, or the Sprite.Create call throws.
-        foreach (BarJson item3 in json)
+        foreach (BarJson barData in json)
         {
-            if (item3.equiped)
+            if (barData.equiped)
             {
-                BarName.text = item3.display;
-                Texture2D texture2D = Resources.Load<Texture2D>("Sprites/BlockBarTheme/" + item3.name);
+                BarName.text = barData.display;
+                Texture2D texture2D = Resources.Load<Texture2D>("Sprites/BlockBarTheme/" + barData.name);
                 BarImage.sprite = Sprite.Create(texture2D, new Rect(0f, 0f, texture2D.width, texture2D.height), default(Vector2));
-                GameSetting.BarName = item3.name;
+                GameSetting.BarName = barData.name;
                 if (CheckInternet())
                 {
-                    Singleton<FirebaseController>.Instance.AnalyticsPlayerEvent("Use Default Bar " + item3.display);
-                    Singleton<UnityAnalyticsController>.Instance.AnalyticsPlayerEvent("Use Default Bar " + item3.display);
+                    Singleton<FirebaseController>.Instance.AnalyticsPlayerEvent("Use Default Bar " + barData.display);
+                    Singleton<UnityAnalyticsController>.Instance.AnalyticsPlayerEvent("Use Default Bar " + barData.display);
                 }
             }
         }
@@ -843,25 +843,25 @@ public class UIManager : Singleton<UIManager>
         {
             UnityEngine.Object.Destroy(item.gameObject);
         }
-        foreach (BackgroundJson item2 in json)
+        foreach (BackgroundJson backgroundData in json)
         {
             GameObject obj = UnityEngine.Object.Instantiate(BackgroundCell, BackgroundScrollView.transform);
             BackgroundDefine component = obj.GetComponent<BackgroundDefine>();
-            component.Data = item2;
+            component.Data = backgroundData;
             component.SetUI();
         }
-        foreach (BackgroundJson item3 in json)
+        foreach (BackgroundJson backgroundData in json)
         {
-            if (item3.equiped)
+            if (backgroundData.equiped)
             {
-                BackgroundName.text = item3.display;
-                Texture2D texture2D = Resources.Load<Texture2D>("Sprites/BackgroundTheme/" + item3.name);
+                BackgroundName.text = backgroundData.display;
+                Texture2D texture2D = Resources.Load<Texture2D>("Sprites/BackgroundTheme/" + backgroundData.name);
                 BackgroundImage.sprite = Sprite.Create(texture2D, new Rect(0f, 0f, texture2D.width, texture2D.height), default(Vector2));
-                GameSetting.Background = item3.name;
+                GameSetting.Background = backgroundData.name;
                 if (CheckInternet())
                 {
-                    Singleton<FirebaseController>.Instance.AnalyticsPlayerEvent("Use Default Baackground " + item3.display);
-                    Singleton<UnityAnalyticsController>.Instance.AnalyticsPlayerEvent("Use Default Background " + item3.display);
+                    Singleton<FirebaseController>.Instance.AnalyticsPlayerEvent("Use Default Baackground " + backgroundData.display);
+                    Singleton<UnityAnalyticsController>.Instance.AnalyticsPlayerEvent("Use Default Background " + backgroundData.display);
                 }
             }
         }
@@ -874,9 +874,9 @@ public class UIManager : Singleton<UIManager>
         SongScrollView.GetComponent<ScrollRect>().endRect = 80 * json.Count;
         // Children are destroyed from the last index down. Object.Destroy is deferred to the end
         // of the frame, so childCount stays stable during this loop.
-        for (int num = SongScrollView.transform.childCount - 1; num >= 0; num--)
+        for (int i = SongScrollView.transform.childCount - 1; i >= 0; i--)
         {
-            UnityEngine.Object.Destroy(SongScrollView.transform.GetChild(num).gameObject);
+            UnityEngine.Object.Destroy(SongScrollView.transform.GetChild(i).gameObject);
         }
         foreach (SongJson item in json)
         {
@@ -899,9 +899,9 @@ public class UIManager : Singleton<UIManager>
     public void ShowListSong(List<SongJsonSrv> json)
     {
         SongScrollView.GetComponent<ScrollRect>().endRect = 80 * json.Count;
-        for (int num = SongScrollView.transform.childCount - 1; num >= 0; num--)
+        for (int i = SongScrollView.transform.childCount - 1; i >= 0; i--)
         {
-            UnityEngine.Object.Destroy(SongScrollView.transform.GetChild(num).gameObject);
+            UnityEngine.Object.Destroy(SongScrollView.transform.GetChild(i).gameObject);
         }
         UserData userData = Singleton<DataManager>.Instance._UserData;
         List<SongJson> songList = userData.songList;
@@ -920,26 +920,24 @@ public class UIManager : Singleton<UIManager>
             jsonSong.Clear();
             songlstSong.Clear();
             songToAddSorted.Clear();
-            int i = 0;
-            for (int count = json.Count; i < count; i++)
+            for (int i = 0; i < json.Count; i++)
             {
                 jsonSong.Add(json[i].song);
             }
-            int j = 0;
-            for (int count2 = songList.Count; j < count2; j++)
+            for (int j = 0; j < songList.Count; j++)
             {
                 songlstSong.Add(songList[j].song);
             }
             // These are the names that are on the server but not yet local; they are added with
             // bought false and zero scores. Local songs missing from the server are dropped.
-            List<string> list = jsonSong.Except(songlstSong).ToList();
+            List<string> newSongs = jsonSong.Except(songlstSong).ToList();
             for (int k = 0; k < json.Count; k++)
             {
                 for (int l = 0; l < songList.Count; l++)
                 {
                     if (json[k].song.Equals(songList[l].song))
                     {
-                        SongJson item = new SongJson
+                        SongJson keptSong = new SongJson
                         {
                             index = json[k].index,
                             displayName = json[k].displayName,
@@ -953,20 +951,20 @@ public class UIManager : Singleton<UIManager>
                         // Contains uses SongJson equality. If that is reference equality, this
                         // check never rejects a freshly built object, so the server list's order
                         // and duplicates pass straight through.
-                        if (!songToAdd.Contains(item))
+                        if (!songToAdd.Contains(keptSong))
                         {
-                            songToAdd.Add(item);
+                            songToAdd.Add(keptSong);
                         }
                     }
                 }
             }
             for (int m = 0; m < json.Count; m++)
             {
-                for (int n = 0; n < list.Count; n++)
+                for (int n = 0; n < newSongs.Count; n++)
                 {
-                    if (json[m].song.Equals(list[n]))
+                    if (json[m].song.Equals(newSongs[n]))
                     {
-                        SongJson item2 = new SongJson
+                        SongJson newSong = new SongJson
                         {
                             index = json[m].index,
                             song = json[m].song,
@@ -977,9 +975,9 @@ public class UIManager : Singleton<UIManager>
                             highScore = 0,
                             perfectPercent = 0
                         };
-                        if (!songToAdd.Contains(item2))
+                        if (!songToAdd.Contains(newSong))
                         {
-                            songToAdd.Add(item2);
+                            songToAdd.Add(newSong);
                         }
                     }
                 }
@@ -988,13 +986,11 @@ public class UIManager : Singleton<UIManager>
             // userData.songList see the new contents, and the file is rewritten with the merged
             // result.
             userData.songList.Clear();
-            int num2 = 0;
-            int count3 = songToAdd.Count;
-            while (num2 < count3)
+            int songIndex = 0;
+            while (songIndex < songToAdd.Count)
             {
-                userData.songList.Add(songToAdd[num2]);
-                int num3 = num2 + 1;
-                num2 = num3;
+                userData.songList.Add(songToAdd[songIndex]);
+                songIndex++;
             }
             Singleton<DataManager>.Instance.SaveData(userData, Singleton<DataManager>.Instance.UserDataFile);
             ShowListSong(json);
@@ -1007,77 +1003,73 @@ public class UIManager : Singleton<UIManager>
             jsonSong.Clear();
             songlstSong.Clear();
             songToAddSorted.Clear();
-            int i3 = 0;
-            for (int count4 = json.Count; i3 < count4; i3++)
+            for (int i = 0; i < json.Count; i++)
             {
-                jsonSong.Add(json[i3].song);
+                jsonSong.Add(json[i].song);
             }
-            int j2 = 0;
-            for (int count5 = songList.Count; j2 < count5; j2++)
+            for (int j = 0; j < songList.Count; j++)
             {
-                songlstSong.Add(songList[j2].song);
+                songlstSong.Add(songList[j].song);
             }
             // These are the names that are on the server but not yet local. Songs already known
             // locally were added above with their progress, and these new ones start with bought
             // false and zero scores.
-            List<string> list2 = jsonSong.Except(songlstSong).ToList();
-            for (int k2 = 0; k2 < json.Count; k2++)
+            List<string> newSongs = jsonSong.Except(songlstSong).ToList();
+            for (int k = 0; k < json.Count; k++)
             {
-                for (int l2 = 0; l2 < songList.Count; l2++)
+                for (int l = 0; l < songList.Count; l++)
                 {
-                    if (!json[k2].song.Equals(songList[l2].song))
+                    if (!json[k].song.Equals(songList[l].song))
                     {
                         continue;
                     }
-                    SongJson item3 = new SongJson
+                    SongJson keptSong = new SongJson
                     {
-                        index = json[k2].index,
-                        displayName = json[k2].displayName,
-                        song = json[k2].song,
-                        ads = json[k2].ads,
-                        price = json[k2].price,
-                        bought = songList[l2].bought,
-                        highScore = songList[l2].highScore,
-                        perfectPercent = songList[l2].perfectPercent
+                        index = json[k].index,
+                        displayName = json[k].displayName,
+                        song = json[k].song,
+                        ads = json[k].ads,
+                        price = json[k].price,
+                        bought = songList[l].bought,
+                        highScore = songList[l].highScore,
+                        perfectPercent = songList[l].perfectPercent
                     };
-                    if (!songToAdd.Contains(item3))
+                    if (!songToAdd.Contains(keptSong))
                     {
-                        songToAdd.Add(item3);
+                        songToAdd.Add(keptSong);
                     }
                 }
             }
-            for (int m2 = 0; m2 < json.Count; m2++)
+            for (int m = 0; m < json.Count; m++)
             {
-                for (int n2 = 0; n2 < list2.Count; n2++)
+                for (int n = 0; n < newSongs.Count; n++)
                 {
-                    if (json[m2].song.Equals(list2[n2]))
+                    if (json[m].song.Equals(newSongs[n]))
                     {
-                        SongJson item4 = new SongJson
+                        SongJson newSong = new SongJson
                         {
-                            index = json[m2].index,
-                            song = json[m2].song,
-                            displayName = json[m2].displayName,
+                            index = json[m].index,
+                            song = json[m].song,
+                            displayName = json[m].displayName,
                             bought = false,
-                            ads = json[m2].ads,
-                            price = json[m2].price,
+                            ads = json[m].ads,
+                            price = json[m].price,
                             highScore = 0,
                             perfectPercent = 0
                         };
-                        if (!songToAdd.Contains(item4))
+                        if (!songToAdd.Contains(newSong))
                         {
-                            songToAdd.Add(item4);
+                            songToAdd.Add(newSong);
                         }
                     }
                 }
             }
             userData.songList.Clear();
-            int num4 = 0;
-            int count6 = songToAdd.Count;
-            while (num4 < count6)
+            int songIndex = 0;
+            while (songIndex < songToAdd.Count)
             {
-                userData.songList.Add(songToAdd[num4]);
-                int num3 = num4 + 1;
-                num4 = num3;
+                userData.songList.Add(songToAdd[songIndex]);
+                songIndex++;
             }
             Singleton<DataManager>.Instance.SaveData(userData, Singleton<DataManager>.Instance.UserDataFile);
             ShowListSong(json);
@@ -1088,26 +1080,26 @@ public class UIManager : Singleton<UIManager>
             print(" Game & Data is UpToDate ");
             // This branch does not persist anything. A server song with no local name match gets
             // no cell at all.
-            for (int num5 = 0; num5 < json.Count; num5++)
+            for (int i = 0; i < json.Count; i++)
             {
-                for (int num3 = 0; num3 < songList.Count; num3++)
+                for (int j = 0; j < songList.Count; j++)
                 {
                     // When the same song name appears more than once in either list, one cell is
                     // built for each matching pair.
-                    if (json[num5].song.Equals(songList[num3].song))
+                    if (json[i].song.Equals(songList[j].song))
                     {
-                        GameObject gameObject = UnityEngine.Object.Instantiate(SongCell, SongScrollView.transform);
-                        CellDefine component = gameObject.GetComponent<CellDefine>();
+                        GameObject obj = UnityEngine.Object.Instantiate(SongCell, SongScrollView.transform);
+                        CellDefine component = obj.GetComponent<CellDefine>();
                         SongJson data = new SongJson
                         {
-                            index = json[num5].index,
-                            displayName = json[num5].displayName,
-                            song = json[num5].song,
-                            ads = json[num5].ads,
-                            price = json[num5].price,
-                            bought = songList[num3].bought,
-                            highScore = songList[num3].highScore,
-                            perfectPercent = songList[num3].perfectPercent
+                            index = json[i].index,
+                            displayName = json[i].displayName,
+                            song = json[i].song,
+                            ads = json[i].ads,
+                            price = json[i].price,
+                            bought = songList[j].bought,
+                            highScore = songList[j].highScore,
+                            perfectPercent = songList[j].perfectPercent
                         };
                         component.Data = data;
                         component.SetUI();
@@ -1117,7 +1109,7 @@ public class UIManager : Singleton<UIManager>
         }
         // Exactly one ContinueCell is appended after the song cells. The early return at the
         // zero-count path relies on the other overload to add it.
-        for (int num6 = 0; num6 < 1; num6++)
+        for (int j = 0; j < 1; j++)
         {
             UnityEngine.Object.Instantiate(ContinueCell, SongScrollView.transform);
         }
