@@ -489,16 +489,15 @@ public class UIManager : Singleton<UIManager>
     /// </summary>
     private void SetLayerMenu(Layer layer)
     {
-        GameObject[] layersMenu = LayersMenu;
-        foreach (GameObject gameObject in layersMenu)
+        foreach (GameObject layerObject in LayersMenu)
         {
-            if (gameObject.name.Contains(layer.ToString()))
+            if (layerObject.name.Contains(layer.ToString()))
             {
-                gameObject.SetActive(value: true);
+                layerObject.SetActive(true);
             }
             else
             {
-                gameObject.SetActive(value: false);
+                layerObject.SetActive(false);
             }
         }
     }
@@ -529,20 +528,19 @@ public class UIManager : Singleton<UIManager>
     {
         Singleton<FirebaseController>.Instance.AnalyticsPlayerEvent("Change Tab" + t);
         Singleton<UnityAnalyticsController>.Instance.AnalyticsPlayerEvent("Change Tab" + t);
-        GameObject[] panels = Panels;
-        foreach (GameObject gameObject in panels)
+        foreach (GameObject panel in Panels)
         {
             // Containment matching means a panel name that contains several tab names will react
             // to each of those tabs.
-            if (gameObject.name.ToLower().Contains(t.ToString().ToLower()))
+            if (panel.name.ToLower().Contains(t.ToString().ToLower()))
             {
                 tab = t;
                 SelectTab(t.ToString());
-                ReleasePanel(gameObject, args: true);
+                ReleasePanel(panel, true);
             }
             else
             {
-                ReleasePanel(gameObject, args: false);
+                ReleasePanel(panel, false);
             }
         }
     }
@@ -598,9 +596,9 @@ public class UIManager : Singleton<UIManager>
         TabSelected.GetComponent<Image>().sprite = tabimg[imgindex];
     }
 
-    private void ReleasePanel(GameObject go, bool args)
+    private void ReleasePanel(GameObject go, bool show)
     {
-        if (args)
+        if (show)
         {
             go.transform.localScale = new Vector3(1f, 1f, 1f);
             // The visualizer is hidden only on the Ranking panel and shown on every other panel.
@@ -656,54 +654,54 @@ public class UIManager : Singleton<UIManager>
         }
         if (GameSetting.Sound)
         {
-            SoundImage[0].SetActive(value: true);
-            SoundImage[1].SetActive(value: false);
+            SoundImage[0].SetActive(true);
+            SoundImage[1].SetActive(false);
             TxtSound.color = new Color32(byte.MaxValue, byte.MaxValue, byte.MaxValue, byte.MaxValue);
             TextSound[0].enabled = false;
             TextSound[1].enabled = true;
         }
         else
         {
-            SoundImage[0].SetActive(value: false);
-            SoundImage[1].SetActive(value: true);
+            SoundImage[0].SetActive(false);
+            SoundImage[1].SetActive(true);
             TxtSound.color = new Color32(byte.MaxValue, byte.MaxValue, byte.MaxValue, 125);
             TextSound[0].enabled = true;
             TextSound[1].enabled = false;
         }
         if (GameSetting.Music)
         {
-            MusicImage[0].SetActive(value: true);
-            MusicImage[1].SetActive(value: false);
+            MusicImage[0].SetActive(true);
+            MusicImage[1].SetActive(false);
             TxtMusic.color = new Color32(byte.MaxValue, byte.MaxValue, byte.MaxValue, byte.MaxValue);
             TextMusic[0].enabled = false;
             TextMusic[1].enabled = true;
         }
         else
         {
-            MusicImage[0].SetActive(value: false);
-            MusicImage[1].SetActive(value: true);
+            MusicImage[0].SetActive(false);
+            MusicImage[1].SetActive(true);
             TxtMusic.color = new Color32(byte.MaxValue, byte.MaxValue, byte.MaxValue, 125);
             TextMusic[0].enabled = true;
             TextMusic[1].enabled = false;
         }
     }
 
-    public void SaveSensitivity(float args)
+    public void SaveSensitivity(float value)
     {
-        PlayerPrefs.SetFloat(GameConstant.sensitivity, args);
-        GameSetting.Sensitivity = args;
-        nSensitivityValue.text = Mathf.RoundToInt(args * 100f).ToString();
+        PlayerPrefs.SetFloat(GameConstant.sensitivity, value);
+        GameSetting.Sensitivity = value;
+        nSensitivityValue.text = Mathf.RoundToInt(value * 100f).ToString();
     }
 
-    public void SaveSound(float args)
+    public void SaveSound(float value)
     {
         // Only an exact value of 1 counts as on, and any other slider value is stored as "0". The
         // slider is expected to snap to 0 or 1.
-        if (args == 1f)
+        if (value == 1f)
         {
             PlayerPrefs.SetString(GameConstant.soundVolumn, "1");
-            SoundImage[0].SetActive(value: true);
-            SoundImage[1].SetActive(value: false);
+            SoundImage[0].SetActive(true);
+            SoundImage[1].SetActive(false);
             TxtSound.color = new Color32(byte.MaxValue, byte.MaxValue, byte.MaxValue, byte.MaxValue);
             TextSound[0].enabled = false;
             TextSound[1].enabled = true;
@@ -712,8 +710,8 @@ public class UIManager : Singleton<UIManager>
         else
         {
             PlayerPrefs.SetString(GameConstant.soundVolumn, "0");
-            SoundImage[0].SetActive(value: false);
-            SoundImage[1].SetActive(value: true);
+            SoundImage[0].SetActive(false);
+            SoundImage[1].SetActive(true);
             TxtSound.color = new Color32(byte.MaxValue, byte.MaxValue, byte.MaxValue, 125);
             TextSound[0].enabled = true;
             TextSound[1].enabled = false;
@@ -721,13 +719,13 @@ public class UIManager : Singleton<UIManager>
         }
     }
 
-    public void SaveMusic(float args)
+    public void SaveMusic(float value)
     {
-        if (args == 1f)
+        if (value == 1f)
         {
             PlayerPrefs.SetString(GameConstant.musicVolumn, "1");
-            MusicImage[0].SetActive(value: true);
-            MusicImage[1].SetActive(value: false);
+            MusicImage[0].SetActive(true);
+            MusicImage[1].SetActive(false);
             TxtMusic.color = new Color32(byte.MaxValue, byte.MaxValue, byte.MaxValue, byte.MaxValue);
             TextMusic[0].enabled = false;
             TextMusic[1].enabled = true;
@@ -737,8 +735,8 @@ public class UIManager : Singleton<UIManager>
         else
         {
             PlayerPrefs.SetString(GameConstant.musicVolumn, "0");
-            MusicImage[0].SetActive(value: false);
-            MusicImage[1].SetActive(value: true);
+            MusicImage[0].SetActive(false);
+            MusicImage[1].SetActive(true);
             TxtMusic.color = new Color32(byte.MaxValue, byte.MaxValue, byte.MaxValue, 125);
             TextMusic[0].enabled = true;
             TextMusic[1].enabled = false;
@@ -774,7 +772,7 @@ public class UIManager : Singleton<UIManager>
 
     public void ShowNotify(string str, NotifyType nType)
     {
-        Notify.SetActive(value: true);
+        Notify.SetActive(true);
         Notify.GetComponentInChildren<Text>().text = str;
         notifyType = nType;
         switch (nType)
@@ -793,7 +791,7 @@ public class UIManager : Singleton<UIManager>
 
     public void HideNotify()
     {
-        Notify.SetActive(value: false);
+        Notify.SetActive(false);
         // When a notice of type ShowShopIAP is closed, the shop opens. The type is remembered from
         // the most recent ShowNotify call.
         if (notifyType.Equals(NotifyType.ShowShopIAP))
@@ -1134,7 +1132,7 @@ public class UIManager : Singleton<UIManager>
     {
         playerNo = 0;
         playerPos = 0;
-        PlayerPosition.SetActive(value: false);
+        PlayerPosition.SetActive(false);
         UserData data = Singleton<DataManager>.Instance._UserData;
         // Each leaderboard row adds 80 to the scroll length, so 50 scores give 4000. This is set
         // before the empty check, so an empty list gives 0.
@@ -1153,7 +1151,7 @@ public class UIManager : Singleton<UIManager>
             // Score ids are compared with userID as strings.
             if (score.id.ToString().Equals(data.userID))
             {
-                PlayerPosition.SetActive(value: true);
+                PlayerPosition.SetActive(true);
                 playerNo = i + 1;
                 // Ranks in the last two places of the list fall to the fixed 5% text.
                 if (playerNo < lstscore.Count - 1)
@@ -1172,7 +1170,7 @@ public class UIManager : Singleton<UIManager>
             else if (playerNo.Equals(0))
             {
                 // Rows before the player's show the 5% text; the player's own line then stands.
-                PlayerPosition.SetActive(value: true);
+                PlayerPosition.SetActive(true);
                 PlayerPosition.GetComponentInChildren<Text>().text = "You are 5% best of the world";
             }
             GameObject obj = UnityEngine.Object.Instantiate(WorldPlayerCell, WorldPlayerTransform);
@@ -1261,7 +1259,7 @@ public class UIManager : Singleton<UIManager>
             GameSetting.SongName = songname;
             GameSetting.SongIndex = songindex;
             GameSetting.SongTypeUnlock = "Default";
-            Loading.SetActive(value: true);
+            Loading.SetActive(true);
             animator.enabled = true;
             StartCoroutine(LoadGameSceneAsync());
             if (CheckInternet())
@@ -1294,7 +1292,7 @@ public class UIManager : Singleton<UIManager>
             if (Singleton<DataManager>.Instance._UserData.songList[songindex].downloaded)
             {
                 Singleton<AudioController>.Instance.PlaySound1();
-                string text = File.ReadAllText(Application.persistentDataPath + "/Data/Songs/Json/" + songname + ".json");
+                string text = File.ReadAllText(Application.persistentDataPath + dataSavePath + songname + dataExtent);
                 // A json file shorter than 10 characters counts as unusable, so it is downloaded
                 // again instead of being played.
                 if (text.Length < 10)
@@ -1317,7 +1315,7 @@ public class UIManager : Singleton<UIManager>
                 source.volume = 0f;
                 GameSetting.SongName = songname;
                 GameSetting.SongIndex = songindex;
-                Loading.SetActive(value: true);
+                Loading.SetActive(true);
                 animator.enabled = true;
                 StartCoroutine(LoadGameSceneAsync());
                 List<SongJson> songList = Singleton<DataManager>.Instance._UserData.songList;
@@ -1363,7 +1361,7 @@ public class UIManager : Singleton<UIManager>
 
     private void HideHeartNotify()
     {
-        NotEnoughHeart.SetActive(value: false);
+        NotEnoughHeart.SetActive(false);
     }
 
     private IEnumerator LoadGameSceneAsync()
@@ -1379,10 +1377,10 @@ public class UIManager : Singleton<UIManager>
         Diamond.text = data.diamond.ToString();
     }
 
-    public void SetHeartTimer(string args)
+    public void SetHeartTimer(string text)
     {
         HeartTimer.enabled = true;
-        HeartTimer.text = args;
+        HeartTimer.text = text;
     }
 
     public void HideHeartTimer()
@@ -1404,7 +1402,7 @@ public class UIManager : Singleton<UIManager>
         }
         else
         {
-            string path = "file://" + Application.persistentDataPath + "/Data/Songs/MP3/" + songname + ".mp3";
+            string path = "file://" + Application.persistentDataPath + songSavePath + songname + songExtent;
             WWW www = new WWW(path);
             yield return www;
             // When loading fails, only the error is printed. The previous clip stays assigned, and
