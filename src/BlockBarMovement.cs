@@ -43,7 +43,7 @@ public class BlockBarMovement : Singleton<BlockBarMovement>
         {
             var fingerTouch = Input.GetTouch(i);
             Vector3 touchPos = fingerTouch.position;
-            posW = Camera.main.ScreenToWorldPoint((Vector3)(touchPos));
+            posW = Camera.main.ScreenToWorldPoint(touchPos);
 
             if (fingerTouch.phase.Equals(TouchPhase.Began))
             {

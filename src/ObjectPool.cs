@@ -70,7 +70,7 @@ public class ObjectPooler : Singleton<ObjectPooler>
 
         if (itemsToPool[index].shouldExpand)
         {
-            GameObject obj = (GameObject)Instantiate(itemsToPool[index].objectToPool);
+            GameObject obj = Instantiate(itemsToPool[index].objectToPool);
             obj.SetActive(false);
             obj.transform.parent = this.transform;
             pooledObjectsList[index].Add(obj);
@@ -141,7 +141,7 @@ public class ObjectPooler : Singleton<ObjectPooler>
         pooledObjects = new List<GameObject>();
         for (int i = 0; i < item.amountToPool; i++)
         {
-            GameObject obj = (GameObject)Instantiate(item.objectToPool);
+            GameObject obj = Instantiate(item.objectToPool);
             obj.SetActive(false);
             obj.transform.parent = this.transform;
             pooledObjects.Add(obj);

@@ -1227,23 +1227,23 @@ public class PianoController : Singleton<PianoController>
         if (timeSub > 0.5f)
         {
             // Gap over 0.5 s: the step is 3/8 of InstantWidth. With a width of 8 that is 3.
-            posOffset = (((float)3 / (float)8) * GameSetting.InstantWidth);
+            posOffset = ((3f / 8f) * GameSetting.InstantWidth);
         }
         else if (timeSub > 0.3f && timeSub <= 0.5f)
         {
-            posOffset = (((float)3 / (float)10) * GameSetting.InstantWidth);
+            posOffset = ((3f / 10f) * GameSetting.InstantWidth);
         }
         else if (timeSub <= 0.3f && timeSub > 0.2f)
         {
-            posOffset = (((float)1 / (float)8) * GameSetting.InstantWidth);
+            posOffset = ((1f / 8f) * GameSetting.InstantWidth);
         }
         else if (timeSub <= 0.2f && timeSub > 0.1f)
         {
-            posOffset = (((float)1 / (float)20) * GameSetting.InstantWidth);
+            posOffset = ((1f / 20f) * GameSetting.InstantWidth);
         }
         else if (timeSub <= 0.1f)
         {
-            posOffset = (((float)1 / (float)30) * GameSetting.InstantWidth);
+            posOffset = ((1f / 30f) * GameSetting.InstantWidth);
         }
         // When PosGenPrevious is exactly 0, as before the first note, the base stays 0. Both this
         // base and the one set below are overwritten later unless timeSub is the 1000 sentinel.
@@ -1311,25 +1311,25 @@ public class PianoController : Singleton<PianoController>
         {
             if (timeSub > 0.5f)
             {
-                pos += ((float)6 / (float)8) * GameSetting.InstantWidth;
+                pos += (6f / 8f) * GameSetting.InstantWidth;
                 GameSetting.PosGenPrevious = pos;
                 return pos;
             }
             else if (timeSub > 0.3f && timeSub <= 0.5f)
             {
-                pos += ((float)3 / (float)5) * GameSetting.InstantWidth;
+                pos += (3f / 5f) * GameSetting.InstantWidth;
                 GameSetting.PosGenPrevious = pos;
                 return pos;
             }
             else if (timeSub <= 0.3f && timeSub > 0.2f)
             {
-                pos += ((float)1 / (float)4) * GameSetting.InstantWidth;
+                pos += (1f / 4f) * GameSetting.InstantWidth;
                 GameSetting.PosGenPrevious = pos;
                 return pos;
             }
             else if (timeSub <= 0.2f && timeSub > 0.1f)
             {
-                pos += ((float)1 / (float)10) * GameSetting.InstantWidth;
+                pos += (1f / 10f) * GameSetting.InstantWidth;
                 GameSetting.PosGenPrevious = pos;
                 return pos;
             }
@@ -1337,7 +1337,7 @@ public class PianoController : Singleton<PianoController>
             {
                 // Only gaps of 0.1 s or less reach this branch, so every gap band in the left-edge
                 // case returns early.
-                pos += ((float)1 / (float)15) * GameSetting.InstantWidth;
+                pos += (1f / 15f) * GameSetting.InstantWidth;
                 GameSetting.PosGenPrevious = pos;
                 return pos;
             }
@@ -1349,31 +1349,31 @@ public class PianoController : Singleton<PianoController>
         {
             if (timeSub > 0.5f)
             {
-                pos -= ((float)6 / (float)8) * GameSetting.InstantWidth;
+                pos -= (6f / 8f) * GameSetting.InstantWidth;
                 GameSetting.PosGenPrevious = pos;
                 return pos;
             }
             else if (timeSub > 0.3f && timeSub <= 0.5f)
             {
-                pos -= ((float)3 / (float)5) * GameSetting.InstantWidth;
+                pos -= (3f / 5f) * GameSetting.InstantWidth;
                 GameSetting.PosGenPrevious = pos;
                 return pos;
             }
             else if (timeSub <= 0.3f && timeSub > 0.2f)
             {
-                pos -= ((float)1 / (float)4) * GameSetting.InstantWidth;
+                pos -= (1f / 4f) * GameSetting.InstantWidth;
                 GameSetting.PosGenPrevious = pos;
                 return pos;
             }
             else if (timeSub <= 0.2f && timeSub > 0.1f)
             {
-                pos -= ((float)1 / (float)10) * GameSetting.InstantWidth;
+                pos -= (1f / 10f) * GameSetting.InstantWidth;
                 GameSetting.PosGenPrevious = pos;
                 return pos;
             }
             else if (timeSub <= 0.1f)
             {
-                pos -= ((float)1 / (float)15) * GameSetting.InstantWidth;
+                pos -= (1f / 15f) * GameSetting.InstantWidth;
                 GameSetting.PosGenPrevious = pos;
                 return pos;
             }
