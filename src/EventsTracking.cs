@@ -199,46 +199,46 @@ public class EventsTracking : Singleton<EventsTracking>
 
     public int GetSongAds()
     {
-        int a = 0;
+        int count = 0;
         var song_list = Singleton<DataManager>.Instance._UserData.songList;
         // Throws if user data or songList has not been loaded yet.
         for (int i = 0; i < song_list.Count; i++)
         {
             if (song_list[i].ads > 0 && song_list[i].bought)
-                a++;
+                count++;
         }
 
-        return a;
+        return count;
     }
 
     public int GetBlockbarAds()
     {
-        int a = 0;
+        int count = 0;
         ShopData shopData = Singleton<DataManager>.Instance._ShopData;
         var blockbar_list = shopData.BlockBar;
 
         for (int i = 0; i < blockbar_list.Count; i++)
         {
             if (blockbar_list[i].ads > 0 && blockbar_list[i].bought)
-                a++;
+                count++;
         }
 
-        return a;
+        return count;
     }
 
     public int GetBackgroundAds()
     {
-        int a = 0;
+        int count = 0;
         ShopData shopData = Singleton<DataManager>.Instance._ShopData;
         var bg_list = shopData.Background;
 
         for (int i = 0; i < bg_list.Count; i++)
         {
             if (bg_list[i].ads > 0 && bg_list[i].bought)
-                a++;
+                count++;
         }
 
-        return a;
+        return count;
     }
 
     #endregion
